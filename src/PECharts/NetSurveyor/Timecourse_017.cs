@@ -6,7 +6,6 @@ namespace PECharts.NetSurveyor
 	using System.Windows.Forms;
 	using Gigasoft.ProEssentials;
 	using Gigasoft.ProEssentials.Enums;
-	using Gigasoft.ProEssentials.Api;
     using KNOCKS.WinControls.Misc;
     using VellaTra.BrineTec.BssidInfo;
     using GridCtrl;
