@@ -209,6 +209,10 @@ namespace NetStress
                     System.Threading.Thread.Sleep(1000);
                 }                
             }
+            catch (ThreadAbortException)
+            {
+                // Stop aborts the thread once the finally block has run; the server is still there.
+            }
             catch (Exception oException)
             {
                 oException.Message.ToString();

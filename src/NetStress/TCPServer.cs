@@ -131,11 +131,18 @@ namespace NetStress
                     try
                     {
                         iReceivedByteCount = soAccepted.Receive(rxBuffer, rxBuffer.Length, SocketFlags.None);
+                        // A receive of 0 bytes means the client closed the connection; that ends
+                        // the loop as a reset does.
+                        if (0 == iReceivedByteCount)
+                        {
+                            m_frmServer.RelaunchServerTimer(true);
+                            return;
+                        }
                     }
                     catch (SocketException oSocketException)
                     {
-                        // Only a reset connection ends the loop, and it asks the form to relaunch.
-                        // Other socket errors leave the count at 0 and go on.
+                        // Only a reset or closed connection ends the loop, and it asks the form to
+                        // relaunch. Other socket errors leave the count at 0 and go on.
                         if (SocketError.ConnectionReset == oSocketException.SocketErrorCode)
                         {
                             m_frmServer.RelaunchServerTimer(true);
