@@ -87,6 +87,15 @@ namespace Tests
             Socket soNext = ConnectAndExpectAReply(iPort);
             soNext.LingerState = new LingerOption(true, 0);
             soNext.Close();
+            Socket soLast = ConnectAndExpectAReply(iPort);
+
+            // So does one reset before the server reads its data, whose reply then fails.
+            Socket soReset = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+            soReset.Connect(IPAddress.Loopback, iPort);
+            soReset.Send(new byte[1000]);
+            soReset.LingerState = new LingerOption(true, 0);
+            soReset.Close();
+            soLast.Shutdown(SocketShutdown.Send);
             ConnectAndExpectAReply(iPort);
 
             frm.Close();

@@ -124,11 +124,12 @@ namespace NetStress
         public void ThreadProc()
         {
             System.Threading.Thread.CurrentThread.Name = "TCPClientProc";
+            Socket m_soTcp = null;
             try
             {
                 // The local address is bound with port 0, so the system picks the source port.
                 // This lets the test run over a chosen interface.
-                Socket m_soTcp = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+                m_soTcp = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
                 IPAddress addr;
                 IPEndPoint localIpEndPoint;
                 try
@@ -184,7 +185,10 @@ namespace NetStress
                         if (-1 != iDelimiterIndex)
                         {
                             string strKBytesPerSec = strReceivedAsciiString.Remove(iDelimiterIndex);
-                            iKBytesPerSec = Convert.ToInt32(strKBytesPerSec);
+                            // A receive that starts inside a reply is not a number; the last rate stays.
+                            int iParsed;
+                            if (int.TryParse(strKBytesPerSec, out iParsed))
+                                iKBytesPerSec = iParsed;
                         }
                         // Skips iteration 0 and then updates on every second block: iterations 2,
                         // 4, 6 and so on.
@@ -220,6 +224,11 @@ namespace NetStress
                 // message so it can close.
                 MessageBox.Show("The remote TCP server process is no longer running. " + "This TCP Client application will now exit...", "WARNING", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 WIN32.SendMessage(frmClient.ClientFormWindowHandle, (int)WIN32.WM_SERVER_CONNECTION_CLOSED, 0, 0);
+            }
+            finally
+            {
+                if (null != m_soTcp)
+                    m_soTcp.Close();
             }
         }
     }

@@ -83,6 +83,7 @@ namespace NetStress
         public void StartListen()
         {
             System.Threading.Thread.CurrentThread.Name = "TCPServerProc";
+            Socket soAccepted = null;
             try
             {
                 IPAddress addr;
@@ -108,7 +109,7 @@ namespace NetStress
 
                 // Blocks until a single client connects. No further clients are accepted on this
                 // thread.
-                Socket soAccepted = m_soTcp.Accept();
+                soAccepted = m_soTcp.Accept();
                 if (false == soAccepted.Connected)
                 {
                     MessageBox.Show("Failed to connect to client...", "ERROR", MessageBoxButtons.OK, MessageBoxIcon.Hand);
@@ -195,7 +196,14 @@ namespace NetStress
             }
             catch (SocketException oException)
             {
+                // A failed accept or reply ends this client's run as a reset does.
                 oException.Message.ToString();
+                m_frmServer.RelaunchServerTimer(true);
+            }
+            finally
+            {
+                if (null != soAccepted)
+                    soAccepted.Close();
             }
         }
     }

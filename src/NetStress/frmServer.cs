@@ -74,7 +74,7 @@ namespace NetStress
 
         /// <summary>
         /// Starts or stops the timer that starts the server again after the client's connection
-        /// was reset; called from the server's worker thread.
+        /// was reset or closed, or an accept or reply failed; called from the server's worker thread.
         /// </summary>
         public void RelaunchServerTimer(bool bEnable)
         {
