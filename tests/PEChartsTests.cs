@@ -44,8 +44,7 @@ namespace Tests
             AddRow(gl, aoBssidInfos, 1, 20, true);
 
             Assert.True(oChart.UpdateChart(gl, aoBssidInfos));
-            aoBssidInfos.Add(new BssidInfo { Channel = 1, Rssi = 5 });
-            gl.Items.Add(new ListViewItem("1") { Checked = true });
+            AddRow(gl, aoBssidInfos, 1, 5, true);
             oChart.UpdateChart(gl, aoBssidInfos);
 
             // The first point has scrolled one place to the left; the chart keeps its 200 points.
