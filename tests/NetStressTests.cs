@@ -99,7 +99,7 @@ namespace Tests
             ConnectAndExpectAReply(iPort);
 
             frm.Close();
-            Assert.True(PumpUntil(() => false == TCPServer.Instance.sampleTcpThread.IsAlive));
+            Assert.True(PumpUntil(() => false == TCPServer.Instance.m_tOurTcpServerThread.IsAlive));
         }
 
         [Fact]
@@ -138,7 +138,7 @@ namespace Tests
 
             // A stopped client ends without the warning that the server has gone away.
             frm.Stop();
-            Assert.True(PumpUntil(() => false == TCPClient.m_tOurUdpWorkerThread.IsAlive));
+            Assert.True(PumpUntil(() => false == TCPClient.m_tOurTcpWorkerThread.IsAlive));
             Assert.False(frm.IsDisposed);
             frm.Close();
             oServer.Stop();

@@ -22,7 +22,7 @@ namespace NetStress
         public static string m_strIpAddress_LocalHost = "";
         public static string m_strIpAddress_Server = "";
         public static int m_iTcpPort = 0;
-        public static Thread m_tOurUdpWorkerThread = null;
+        public static Thread m_tOurTcpWorkerThread = null;
         public static ThreadProcWrapper_TCPClientProc m_thdStart = null;
         private static frmClient m_frmClient = null;
 
@@ -82,8 +82,8 @@ namespace NetStress
             // The wrapper unpacks this array by position, and the port is passed as text and
             // parsed back there. Keep the order: instance, server, command, port.
             m_thdStart = new ThreadProcWrapper_TCPClientProc(new object[] { this, m_strIpAddress_Server, strCommand, m_iTcpPort.ToString() });
-            m_tOurUdpWorkerThread = new Thread(m_thdStart.ThreadProc);
-            m_tOurUdpWorkerThread.Start();
+            m_tOurTcpWorkerThread = new Thread(m_thdStart.ThreadProc);
+            m_tOurTcpWorkerThread.Start();
             return true;
         }
 
@@ -118,25 +118,25 @@ namespace NetStress
             // and run the finally block that sends the end command, before the thread is aborted.
             m_bAbort = true;
             System.Threading.Thread.Sleep(1000);
-            TCPClient.m_tOurUdpWorkerThread.Abort();
+            TCPClient.m_tOurTcpWorkerThread.Abort();
         }
         
         public void ThreadProc()
         {
             System.Threading.Thread.CurrentThread.Name = "TCPClientProc";
-            Socket m_soTcp = null;
+            Socket soTcp = null;
             try
             {
                 // The local address is bound with port 0, so the system picks the source port.
                 // This lets the test run over a chosen interface.
-                m_soTcp = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+                soTcp = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
                 IPAddress addr;
                 IPEndPoint localIpEndPoint;
                 try
                 {
                     addr = IPAddress.Parse(TCPClient.m_strIpAddress_LocalHost);
                     localIpEndPoint = new IPEndPoint(addr, ANYPORT);
-                    m_soTcp.Bind(localIpEndPoint);
+                    soTcp.Bind(localIpEndPoint);
                 }
                 catch (Exception oException)
                 {
@@ -146,7 +146,7 @@ namespace NetStress
 
                 IPAddress remoteAddress = IPAddress.Parse(m_strServerIpAddress);
                 IPEndPoint remoteEndPoint = new IPEndPoint(remoteAddress, m_iTcpPort);
-                m_soTcp.Connect(remoteEndPoint);
+                soTcp.Connect(remoteEndPoint);
                 
                 Int64 nTotalBytesSent = 0;
                 int iSentByteCount = 0;
@@ -158,13 +158,13 @@ namespace NetStress
                     // commands apart by the exact size of a receive, so these numbers must stay in
                     // step with the strings.
                     byte[] txBufferEnd = System.Text.Encoding.ASCII.GetBytes("End_Throughput_Test".ToCharArray());
-                    iSentByteCount = m_soTcp.Send(txBufferEnd, 19, SocketFlags.None);             
+                    iSentByteCount = soTcp.Send(txBufferEnd, 19, SocketFlags.None);             
                     // The pause keeps each command in its own receive on the server. The server
                     // only recognises a command when a receive returns exactly its length.
                     System.Threading.Thread.Sleep(1000);
                     
                     byte[] txBufferBegin = System.Text.Encoding.ASCII.GetBytes("Start_Throughput_Test".ToCharArray());
-                    iSentByteCount = m_soTcp.Send(txBufferBegin, 21, SocketFlags.None);             
+                    iSentByteCount = soTcp.Send(txBufferBegin, 21, SocketFlags.None);             
                     System.Threading.Thread.Sleep(1000);
 
                     long iCounter = 0;
@@ -172,13 +172,13 @@ namespace NetStress
                     {
                         // One block is 1048576 bytes (1 MiB) of zeros.
                         byte[] txBuffer = new byte[1048576];
-                        iSentByteCount = m_soTcp.Send(txBuffer, 1048576, SocketFlags.None);
+                        iSentByteCount = soTcp.Send(txBuffer, 1048576, SocketFlags.None);
                         nTotalBytesSent += iSentByteCount;
 
                         byte[] bytes = new byte[512];
                         // The server answers each data receive with "<rate>$". The text before the
                         // first '$' is parsed as KB/s, and the rest of the 512 bytes is ignored.
-                        m_soTcp.Receive(bytes, SocketFlags.None);                        
+                        soTcp.Receive(bytes, SocketFlags.None);                        
                         string strReceivedAsciiString = Encoding.ASCII.GetString(bytes);
                         char[] buffdelimiters = { '$' };
                         int iDelimiterIndex = strReceivedAsciiString.IndexOfAny(buffdelimiters, 0);
@@ -209,7 +209,7 @@ namespace NetStress
                     // Runs on normal exit, on a send error and on abort. It tells the server to
                     // clear its total. It uses the endpoint already connected.
                     byte[] txBuffer2 = System.Text.Encoding.ASCII.GetBytes("End_Throughput_Test".ToCharArray());
-                    iSentByteCount = m_soTcp.SendTo(txBuffer2, 19, SocketFlags.None, remoteEndPoint);
+                    iSentByteCount = soTcp.SendTo(txBuffer2, 19, SocketFlags.None, remoteEndPoint);
                     System.Threading.Thread.Sleep(1000);
                 }                
             }
@@ -227,8 +227,8 @@ namespace NetStress
             }
             finally
             {
-                if (null != m_soTcp)
-                    m_soTcp.Close();
+                if (null != soTcp)
+                    soTcp.Close();
             }
         }
     }

@@ -17,7 +17,7 @@ namespace NetStress
     {
         public static string m_strIpAddress_LocalHost = "";
         public static int m_iTcpPort = 0;
-        public Thread sampleTcpThread;
+        public Thread m_tOurTcpServerThread;
         public static Bookkeeper m_oBookkeeper = null;
         public static frmServer m_frmServer = null;
 
@@ -70,12 +70,12 @@ namespace NetStress
             m_iTcpPort = iTcpPort;
             try
             {
-                sampleTcpThread = new Thread(new ThreadStart(StartListen));
-                sampleTcpThread.Start();
+                m_tOurTcpServerThread = new Thread(new ThreadStart(StartListen));
+                m_tOurTcpServerThread.Start();
             }
             catch (Exception) 
             {
-                sampleTcpThread.Abort();
+                m_tOurTcpServerThread.Abort();
             }
             return true;
         }

@@ -101,7 +101,7 @@ namespace NetStress
 
         protected override void OnFormClosing(FormClosingEventArgs e)
         {
-            if (null != TCPClient.m_tOurUdpWorkerThread && TCPClient.m_tOurUdpWorkerThread.IsAlive)
+            if (null != TCPClient.m_tOurTcpWorkerThread && TCPClient.m_tOurTcpWorkerThread.IsAlive)
                 Stop();
             base.OnFormClosing(e);
         }

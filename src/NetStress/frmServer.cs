@@ -109,8 +109,8 @@ namespace NetStress
         {
             m_tmrUpdateServerGUI.Enabled = false;
             m_tmrRelaunchServer.Enabled = false;
-            if (null != TCPServer.Instance.sampleTcpThread)
-                TCPServer.Instance.sampleTcpThread.Abort();
+            if (null != TCPServer.Instance.m_tOurTcpServerThread)
+                TCPServer.Instance.m_tOurTcpServerThread.Abort();
             base.OnFormClosed(e);
         }
     }
