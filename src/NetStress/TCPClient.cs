@@ -199,9 +199,8 @@ namespace NetStress
                         ++iCounter;
                     }               
                 }
-                catch (Exception oException)
+                catch (Exception)
                 {
-                    oException.ToString();
                     return;
                 }
                 finally
@@ -217,9 +216,8 @@ namespace NetStress
             {
                 // Stop aborts the thread once the finally block has run; the server is still there.
             }
-            catch (Exception oException)
+            catch (Exception)
             {
-                oException.Message.ToString();
                 // Any failure to connect or send ends here. The form is told through a window
                 // message so it can close.
                 MessageBox.Show("The remote TCP server process is no longer running. " + "This TCP Client application will now exit...", "WARNING", MessageBoxButtons.OK, MessageBoxIcon.Warning);

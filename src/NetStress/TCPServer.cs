@@ -194,10 +194,9 @@ namespace NetStress
                     soAccepted.Send(txBuffer, txBuffer.Length, SocketFlags.None);
                 }
             }
-            catch (SocketException oException)
+            catch (SocketException)
             {
                 // A failed accept or reply ends this client's run as a reset does.
-                oException.Message.ToString();
                 m_frmServer.RelaunchServerTimer(true);
             }
             finally
