@@ -279,7 +279,7 @@ namespace PECharts.NetSurveyor
                 {
                     // X values are 1-based scan numbers, which match the tracker's numbering.
                     m_pego.PeData.X[iSubset, iPanelIndex]  = iPanelIndex + 1;
-                    m_pego.PeData.Y[iSubset, iPanelIndex]  = (float)(afSummedSignalStrengths[iSubset]);
+                    m_pego.PeData.Y[iSubset, iPanelIndex]  = afSummedSignalStrengths[iSubset];
                 }
 
                 m_pego.PeString.PointLabels[iPanelIndex] = System.Convert.ToString(iPanelIndex + 1);
@@ -406,8 +406,7 @@ namespace PECharts.NetSurveyor
                 ++iCheckedSsidIndex)
             {
                 int iScannedChannel
-                    = System.Convert.ToInt32(
-                    ((BssidInfo)aoCheckedSsids[iCheckedSsidIndex]).Channel.ToString());
+                    = ((BssidInfo)aoCheckedSsids[iCheckedSsidIndex]).Channel;
 
                 // Channels outside 1 to NCHANNELS are dropped; the index is shifted down by 1
                 // because slot 0 is channel 1.
@@ -415,8 +414,7 @@ namespace PECharts.NetSurveyor
                     && iScannedChannel <= ChannelHeatmap.NCHANNELS)
                 {
                     afSummedSignalStrengths[iScannedChannel - 1]     
-                        += System.Convert.ToInt32(
-                        ((BssidInfo)aoCheckedSsids[iCheckedSsidIndex]).Rssi.ToString());
+                        += ((BssidInfo)aoCheckedSsids[iCheckedSsidIndex]).Rssi;
                 }
             }
 
@@ -442,14 +440,14 @@ namespace PECharts.NetSurveyor
             Gigasoft.ProEssentials.Api.PEvset( 
                 m_pego.PeSpecial.HObject, 
                 PEP_szaAPPENDPOINTLABELDATA,
-                (object)sTimeStamp, 
+                sTimeStamp, 
                 1);
 
             // Append the summed values for each channel
             Gigasoft.ProEssentials.Api.PEvset(
                 m_pego.PeSpecial.HObject,
                 PEP_faAPPENDYDATA,
-                (object)afSummedSignalStrengths,
+                afSummedSignalStrengths,
                 1);
 
             m_pego.PeGrid.Configure.ManualMaxY
